@@ -1,0 +1,76 @@
+using System;
+using System.Data.SqlClient;
+using System.Windows.Forms;
+
+namespace Sage100c
+{
+    public partial class Sage100c
+    {
+        #region Declaração de objetos COM
+
+        /// <summary>
+        /// All ProgIDs below are built from this prefix, so changing it retargets every COM class
+        /// at once; the prefix must match the COM server registered on the machine.
+        /// </summary>
+        private static string dynamicApi = "Sage1GCOApi30";
+
+        private static string Base100c = dynamicApi + ".Base100C";
+        /// <summary>
+        /// GetTypeFromProgID returns null for an unregistered ProgID, and CreateInstance(null) then
+        /// throws inside the type initializer, so the first use of any static member of this class
+        /// fails.
+        /// </summary>
+        static Type objApi_Sage100c = Type.GetTypeFromProgID(Base100c);
+        /// <summary>
+        /// This is the only instance created here; the other fields hold just the Type, so each
+        /// object must be created from its Type where it is used.
+        /// </summary>
+        private static dynamic ApiSage100c = Activator.CreateInstance(objApi_Sage100c);
+
+        private static string DocumentoComercial = dynamicApi + ".DocumentoComercial";
+        private static Type DocComercial100c = Type.GetTypeFromProgID(DocumentoComercial);
+
+        private static string CamposLivresDoc = dynamicApi + ".CamposLivresDocumentos";
+        private static Type objType_CamposLivresDoc = Type.GetTypeFromProgID(CamposLivresDoc);
+
+        private static string DocumentosGcLin = dynamicApi + ".DocumentosGcLin";
+        private static Type DocComercialLin100c = Type.GetTypeFromProgID(DocumentosGcLin);
+
+        private static string LotesLinha = dynamicApi + ".LotesLinha";
+        private static Type DocComercialLote100c = Type.GetTypeFromProgID(LotesLinha);
+
+        private static string lote = dynamicApi + ".LotesReader";
+        private static Type rLotes = Type.GetTypeFromProgID(lote);
+
+        private static string NumSerieLinha = dynamicApi + ".NumSerieLinha";
+        private static Type DocComercialNumSerie100c = Type.GetTypeFromProgID(NumSerieLinha);
+
+        private static string Clientes = dynamicApi + ".Clientes";
+        private static Type Cliente100c = Type.GetTypeFromProgID(Clientes);
+
+        private static string fornecedores = dynamicApi + ".Fornecedores";
+        private static Type Fornecedor100c = Type.GetTypeFromProgID(fornecedores);
+
+        private static string Artigos = dynamicApi + ".Artigos";
+        private static Type Artigos100c = Type.GetTypeFromProgID(Artigos);
+
+        private static string Armazem = dynamicApi + ".ArtigosArmazens";
+        private static Type ArtArmazem100c = Type.GetTypeFromProgID(Armazem);
+
+        private static string unidades_100c = dynamicApi + ".Unidades";
+        private static Type unidades = Type.GetTypeFromProgID(unidades_100c);
+        #endregion
+
+        public static string[] VectorClientes = null;
+        public static string[] VectorFornecedores = null;
+        public static string[] VectorArtigos = null;
+
+        public static int numeroFicheiro = 0;
+        public static string nomeFicheiro = string.Empty;
+
+        /// <summary>
+        /// Starts false, so nothing proceeds until some code explicitly sets it true.
+        /// </summary>
+        public static bool continuarProcesso = false;
+    }
+}
