@@ -14,13 +14,29 @@ namespace Sage100c
         /// </summary>
         private static string dynamicApi = "Sage1GCOApi30";
 
+        /// <summary>
+        /// Where the runtime has no COM (Mono throws NotImplementedException), the ProgID is read as
+        /// the full name of a class in the assembly named after the prefix.
+        /// </summary>
+        private static Type pTypeFromProgID(string sProgID)
+        {
+            try
+            {
+                return Type.GetTypeFromProgID(sProgID);
+            }
+            catch (NotImplementedException)
+            {
+                return Type.GetType(sProgID + ", " + dynamicApi);
+            }
+        }
+
         private static string Base100c = dynamicApi + ".Base100C";
         /// <summary>
         /// GetTypeFromProgID returns null for an unregistered ProgID, and CreateInstance(null) then
         /// throws inside the type initializer, so the first use of any static member of this class
         /// fails.
         /// </summary>
-        static Type objApi_Sage100c = Type.GetTypeFromProgID(Base100c);
+        static Type objApi_Sage100c = pTypeFromProgID(Base100c);
         /// <summary>
         /// This is the only instance created here; the other fields hold just the Type, so each
         /// object must be created from its Type where it is used.
@@ -28,37 +44,37 @@ namespace Sage100c
         private static dynamic ApiSage100c = Activator.CreateInstance(objApi_Sage100c);
 
         private static string DocumentoComercial = dynamicApi + ".DocumentoComercial";
-        private static Type DocComercial100c = Type.GetTypeFromProgID(DocumentoComercial);
+        private static Type DocComercial100c = pTypeFromProgID(DocumentoComercial);
 
         private static string CamposLivresDoc = dynamicApi + ".CamposLivresDocumentos";
-        private static Type objType_CamposLivresDoc = Type.GetTypeFromProgID(CamposLivresDoc);
+        private static Type objType_CamposLivresDoc = pTypeFromProgID(CamposLivresDoc);
 
         private static string DocumentosGcLin = dynamicApi + ".DocumentosGcLin";
-        private static Type DocComercialLin100c = Type.GetTypeFromProgID(DocumentosGcLin);
+        private static Type DocComercialLin100c = pTypeFromProgID(DocumentosGcLin);
 
         private static string LotesLinha = dynamicApi + ".LotesLinha";
-        private static Type DocComercialLote100c = Type.GetTypeFromProgID(LotesLinha);
+        private static Type DocComercialLote100c = pTypeFromProgID(LotesLinha);
 
         private static string lote = dynamicApi + ".LotesReader";
-        private static Type rLotes = Type.GetTypeFromProgID(lote);
+        private static Type rLotes = pTypeFromProgID(lote);
 
         private static string NumSerieLinha = dynamicApi + ".NumSerieLinha";
-        private static Type DocComercialNumSerie100c = Type.GetTypeFromProgID(NumSerieLinha);
+        private static Type DocComercialNumSerie100c = pTypeFromProgID(NumSerieLinha);
 
         private static string Clientes = dynamicApi + ".Clientes";
-        private static Type Cliente100c = Type.GetTypeFromProgID(Clientes);
+        private static Type Cliente100c = pTypeFromProgID(Clientes);
 
         private static string fornecedores = dynamicApi + ".Fornecedores";
-        private static Type Fornecedor100c = Type.GetTypeFromProgID(fornecedores);
+        private static Type Fornecedor100c = pTypeFromProgID(fornecedores);
 
         private static string Artigos = dynamicApi + ".Artigos";
-        private static Type Artigos100c = Type.GetTypeFromProgID(Artigos);
+        private static Type Artigos100c = pTypeFromProgID(Artigos);
 
         private static string Armazem = dynamicApi + ".ArtigosArmazens";
-        private static Type ArtArmazem100c = Type.GetTypeFromProgID(Armazem);
+        private static Type ArtArmazem100c = pTypeFromProgID(Armazem);
 
         private static string unidades_100c = dynamicApi + ".Unidades";
-        private static Type unidades = Type.GetTypeFromProgID(unidades_100c);
+        private static Type unidades = pTypeFromProgID(unidades_100c);
         #endregion
 
         public static string[] VectorClientes = null;

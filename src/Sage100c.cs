@@ -11,7 +11,7 @@ using System.Reflection;
 
 namespace Sage100c
 {
-    public class Sage100c
+    public partial class Sage100c
     {
 
         #region Constantes
@@ -33,7 +33,6 @@ namespace Sage100c
         #region Variaveis de Classe
 
         public static Sage100c DefInstance;
-        static dynamic ApiSage100c;
 
         #endregion
 
