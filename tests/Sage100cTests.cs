@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.Odbc;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using KappsUtils;
 using Xunit;
@@ -114,6 +115,62 @@ namespace Sage100c.Tests
             Sage100c.pORIGEM("ST", "9", out nORIGEM, out sMsg);
             Assert.Equal(-1, nORIGEM);
             Assert.Equal("Serie do documento ST não encontrado na base de dados!", sMsg);
+        }
+
+        private static bool Inventario(DataTable dtLin, int nTipoContagem, out string sMsg)
+        {
+            Sage100c.pInitAPI(out sMsg);
+            DataTable dtCab = Query("SELECT * FROM u_Kapps_StockDocs WHERE Stamp = ?", cAppUtils.sInternalStamp);
+            return Sage100c.pInventario(dtCab, dtLin, "SEC1", "EUR", "ST", "", nTipoContagem, out sMsg);
+        }
+
+        [Fact]
+        public void pInventario_IntegratesTheCountAndMarksItsLines()
+        {
+            Execute("INSERT INTO u_Kapps_StockDocs (Stamp, Status) VALUES ('CNT2', 'A'), ('CNT1', 'A')");
+            AddLine("L1", "CNT2", "", "A1", "LT1", 5.5m, "20271231");
+            AddLine("L2", "CNT2", "", "A2", null, 3, null);
+            AddLine("L3", "CNT1", "CNT1", "A3", null, 1, null);
+            AddLine("L4", "CNT1", "OUTRO", "A4", null, 1, null);
+            string sMsg;
+
+            cAppUtils.sInternalStamp = "CNT2";
+            Assert.True(Inventario(Query("SELECT * FROM u_Kapps_StockLines WHERE InternalStampDoc = ? ORDER BY Stamp", "CNT2"), 2, out sMsg), sMsg);
+            string sLog2 = File.ReadAllText(sLog);
+            Assert.Contains("Inserir ST 1/", sLog2);
+            Assert.Contains("linha 1 artigo A1 armazem A01 quantidade 5.500 data " + new DateTime(2026, 12, 1).ToShortDateString(), sLog2);
+            Assert.Contains("linha 2 artigo A2 armazem A01 quantidade 3.000", sLog2);
+            Assert.Contains("lote linha 1 codigo LT1 quantidade 5.500 validade " + new DateTime(2027, 12, 31).ToShortDateString(), sLog2);
+            Assert.DoesNotContain("lote linha 2", sLog2);
+            DataTable dtLin = Query("SELECT Syncr, Status, SyncrUser, SyncrDate FROM u_Kapps_StockLines WHERE InternalStampDoc = ?", "CNT2");
+            Assert.Equal(2, dtLin.Rows.Count);
+            foreach (DataRow drLin in dtLin.Rows)
+                Assert.Equal("S|C|integrador|True", string.Join("|", drLin[0], drLin[1], drLin[2], drLin[3] is DateTime));
+            Assert.Equal("S|C", string.Join("|", Query("SELECT Syncr, Status FROM u_Kapps_StockDocs WHERE Stamp = ?", "CNT2").Rows[0].ItemArray));
+
+            typeof(Sage100c).TypeInitializer.Invoke(null, null);
+            cAppUtils.sInternalStamp = "CNT1";
+            Assert.True(Inventario(Query("SELECT * FROM u_Kapps_StockLines WHERE OrigStampHeader = ?", "CNT1"), 1, out sMsg), sMsg);
+            Assert.Equal("L3|S,L4|N", string.Join(",", Query("SELECT Stamp || '|' || Syncr FROM u_Kapps_StockLines WHERE InternalStampDoc = ? ORDER BY Stamp", "CNT1").Rows.Cast<DataRow>().Select(r => r[0])));
+            Assert.Equal("N|A", string.Join("|", Query("SELECT Syncr, Status FROM u_Kapps_StockDocs WHERE Stamp = ?", "CNT1").Rows[0].ItemArray));
+        }
+
+        [Fact]
+        public void pInventario_FailsWithoutMarkingLines()
+        {
+            Execute("INSERT INTO u_Kapps_StockDocs (Stamp) VALUES ('CNT3')");
+            AddLine("L1", "CNT3", "", "A1", null, 1, null);
+            AddLine("L2", "CNT3", "", "", null, 1, null);
+            cAppUtils.sInternalStamp = "CNT3";
+            string sMsg;
+
+            Assert.False(Inventario(new DataTable(), 2, out sMsg));
+            Assert.Equal("Contagem sem linhas", sMsg);
+
+            typeof(Sage100c).TypeInitializer.Invoke(null, null);
+            Assert.False(Inventario(Query("SELECT * FROM u_Kapps_StockLines WHERE InternalStampDoc = ? ORDER BY Stamp", "CNT3"), 2, out sMsg));
+            Assert.Equal("101:Linha 2 sem artigo", sMsg);
+            Assert.Empty(Query("SELECT Stamp FROM u_Kapps_StockLines WHERE Syncr = 'S'").Rows);
         }
     }
 }
