@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.Odbc;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using KappsUtils;
 using Xunit;
@@ -51,8 +52,8 @@ namespace Sage100c.Tests
 
         private static void AddLine(string sStamp, string sDoc, string sHeader, string sRef, string sLot, decimal nQty, string sValidade)
         {
-            Execute("INSERT INTO u_Kapps_StockLines (Stamp, InternalStampDoc, OrigStampHeader, Ref, Warehouse, Lot, Qty, MovDate, Validade) VALUES (?, ?, ?, ?, 'A01', ?, ?, ?, ?)",
-                sStamp, sDoc, sHeader, sRef, sLot, nQty, new DateTime(2026, 12, 1), sValidade);
+            Execute("INSERT INTO u_Kapps_StockLines (Stamp, InternalStampDoc, OrigStampHeader, Ref, Warehouse, Lot, Qty, MovDate, Validade) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?)",
+                sStamp, sDoc, sHeader, sRef, "A01", sLot, nQty, new DateTime(2026, 12, 1), sValidade);
         }
 
         [Fact]
@@ -89,7 +90,7 @@ namespace Sage100c.Tests
         [Fact]
         public void pTipoDocIntegrar_SortsEachCategory()
         {
-            Execute("INSERT INTO TPDOC (CODIGO, TPDSAFT) VALUES ('ENC', 21), ('FT', 1), ('VFA', 18), ('ST', 35), ('TR', 48), ('OUT', 5)");
+            Execute("INSERT INTO TPDOC (CODIGO, TPDSAFT) VALUES (?, ?), (?, ?), (?, ?), (?, ?), (?, ?), (?, ?)", "ENC", 21, "FT", 1, "VFA", 18, "ST", 35, "TR", 48, "OUT", 5);
 
             Assert.Equal("C|False|True|False|False|False|", TipoDocIntegrar("ENC"));
             Assert.Equal("C|True|False|False|False|False|", TipoDocIntegrar("FT"));
@@ -127,7 +128,7 @@ namespace Sage100c.Tests
         [Fact]
         public void pInventario_IntegratesTheCountAndMarksItsLines()
         {
-            Execute("INSERT INTO u_Kapps_StockDocs (Stamp, Status) VALUES ('CNT2', 'A'), ('CNT1', 'A')");
+            Execute("INSERT INTO u_Kapps_StockDocs (Stamp, Status) VALUES (?, ?), (?, ?)", "CNT2", "A", "CNT1", "A");
             AddLine("L1", "CNT2", "", "A1", "LT1", 5.5m, "20271231");
             AddLine("L2", "CNT2", "", "A2", null, 3, null);
             AddLine("L3", "CNT1", "CNT1", "A3", null, 1, null);
@@ -151,14 +152,14 @@ namespace Sage100c.Tests
             typeof(Sage100c).TypeInitializer.Invoke(null, null);
             cAppUtils.sInternalStamp = "CNT1";
             Assert.True(Inventario(Query("SELECT * FROM u_Kapps_StockLines WHERE OrigStampHeader = ?", "CNT1"), 1, out sMsg), sMsg);
-            Assert.Equal("L3|S,L4|N", string.Join(",", Query("SELECT Stamp || '|' || Syncr FROM u_Kapps_StockLines WHERE InternalStampDoc = ? ORDER BY Stamp", "CNT1").Rows.Cast<DataRow>().Select(r => r[0])));
+            Assert.Equal("L3|S,L4|N", string.Join(",", Query("SELECT Stamp, Syncr FROM u_Kapps_StockLines WHERE InternalStampDoc = ? ORDER BY Stamp", "CNT1").Rows.Cast<DataRow>().Select(r => r[0] + "|" + r[1])));
             Assert.Equal("N|A", string.Join("|", Query("SELECT Syncr, Status FROM u_Kapps_StockDocs WHERE Stamp = ?", "CNT1").Rows[0].ItemArray));
         }
 
         [Fact]
         public void pInventario_FailsWithoutMarkingLines()
         {
-            Execute("INSERT INTO u_Kapps_StockDocs (Stamp) VALUES ('CNT3')");
+            Execute("INSERT INTO u_Kapps_StockDocs (Stamp) VALUES (?)", "CNT3");
             AddLine("L1", "CNT3", "", "A1", null, 1, null);
             AddLine("L2", "CNT3", "", "", null, 1, null);
             cAppUtils.sInternalStamp = "CNT3";
@@ -170,7 +171,27 @@ namespace Sage100c.Tests
             typeof(Sage100c).TypeInitializer.Invoke(null, null);
             Assert.False(Inventario(Query("SELECT * FROM u_Kapps_StockLines WHERE InternalStampDoc = ? ORDER BY Stamp", "CNT3"), 2, out sMsg));
             Assert.Equal("101:Linha 2 sem artigo", sMsg);
-            Assert.Empty(Query("SELECT Stamp FROM u_Kapps_StockLines WHERE Syncr = 'S'").Rows);
+            Assert.Empty(Query("SELECT Stamp FROM u_Kapps_StockLines WHERE Syncr = ?", "S").Rows);
+        }
+
+        [Fact]
+        public void EscreveMsg_ShowsTheTextTitledWithTheProductName()
+        {
+            string sTitle = null, sText = null;
+            Timer tmrClose = new Timer { Interval = 200 };
+            tmrClose.Tick += (oSender, eArgs) =>
+            {
+                tmrClose.Stop();
+                Form frmBox = Application.OpenForms[0];
+                sTitle = frmBox.Text;
+                // Mono's message box keeps its text in this field.
+                sText = (string)frmBox.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(frmBox);
+                frmBox.Close();
+            };
+            tmrClose.Start();
+            new Sage100c().EscreveMsg("Contagem integrada");
+            Assert.Equal(typeof(Sage100c).Assembly.GetCustomAttribute<AssemblyProductAttribute>().Product, sTitle);
+            Assert.Equal("Contagem integrada", sText);
         }
     }
 }
