@@ -205,7 +205,8 @@ namespace Sage100c
             finally
             {
                 // The finally block always ends the engine and clears the shared type references,
-                // so each call leaves them null whether it succeeded or failed.
+                // so each call leaves them null whether it succeeded or failed, until pInitAPI creates
+                // them again.
                 if (ApiSage100c != null)
                 {
                     //Terminar o motor.

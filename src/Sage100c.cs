@@ -47,6 +47,14 @@ namespace Sage100c
             try
             {
 
+                // pInventario ends the engine and clears the shared types; a new start creates them again.
+                if (ApiSage100c == null)
+                {
+                    ApiSage100c = Activator.CreateInstance(objApi_Sage100c);
+                    DocComercial100c = pTypeFromProgID(DocumentoComercial);
+                    DocComercialLin100c = pTypeFromProgID(DocumentosGcLin);
+                }
+
                 //inicialzar API            
 
                 ApiSage100c.PercLOG = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\";
@@ -216,7 +224,7 @@ namespace Sage100c
                 {
                     // A missing series is reported through sMsg without throwing, unlike the same
                     // case in pTipoDocIntegrar.
-                    sMsg = "Serie do documento " + cAppUtils.sTipoDoc + " não encontrado na base de dados!";
+                    sMsg = "Serie do documento " + sTPDOC + " não encontrado na base de dados!";
                 }
 
             }

@@ -20,8 +20,6 @@ namespace Sage100c.Tests
 
         public Sage100cTests()
         {
-            // pInventario ends the engine and clears the document types, so each test starts anew.
-            typeof(Sage100c).TypeInitializer.Invoke(null, null);
             cAppUtils.CONNECTION_STRING_ERP = cConnectionString;
             cAppUtils.PATH_API = "";
             cAppUtils.CODIGO_EMPRESA = "EMP01";
@@ -149,7 +147,6 @@ namespace Sage100c.Tests
                 Assert.Equal("S|C|integrador|True", string.Join("|", drLin[0], drLin[1], drLin[2], drLin[3] is DateTime));
             Assert.Equal("S|C", string.Join("|", Query("SELECT Syncr, Status FROM u_Kapps_StockDocs WHERE Stamp = ?", "CNT2").Rows[0].ItemArray));
 
-            typeof(Sage100c).TypeInitializer.Invoke(null, null);
             cAppUtils.sInternalStamp = "CNT1";
             Assert.True(Inventario(Query("SELECT * FROM u_Kapps_StockLines WHERE OrigStampHeader = ?", "CNT1"), 1, out sMsg), sMsg);
             Assert.Equal("L3|S,L4|N", string.Join(",", Query("SELECT Stamp, Syncr FROM u_Kapps_StockLines WHERE InternalStampDoc = ? ORDER BY Stamp", "CNT1").Rows.Cast<DataRow>().Select(r => r[0] + "|" + r[1])));
@@ -168,7 +165,6 @@ namespace Sage100c.Tests
             Assert.False(Inventario(new DataTable(), 2, out sMsg));
             Assert.Equal("Contagem sem linhas", sMsg);
 
-            typeof(Sage100c).TypeInitializer.Invoke(null, null);
             Assert.False(Inventario(Query("SELECT * FROM u_Kapps_StockLines WHERE InternalStampDoc = ? ORDER BY Stamp", "CNT3"), 2, out sMsg));
             Assert.Equal("101:Linha 2 sem artigo", sMsg);
             Assert.Empty(Query("SELECT Stamp FROM u_Kapps_StockLines WHERE Syncr = ?", "S").Rows);
