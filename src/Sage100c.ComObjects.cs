@@ -55,8 +55,8 @@ namespace Sage100c
         private static string LotesLinha = dynamicApi + ".LotesLinha";
         private static Type DocComercialLote100c = pTypeFromProgID(LotesLinha);
 
-        private static string lote = dynamicApi + ".LotesReader";
-        private static Type rLotes = pTypeFromProgID(lote);
+        private static string LotesReader = dynamicApi + ".LotesReader";
+        private static Type rLotes = pTypeFromProgID(LotesReader);
 
         private static string NumSerieLinha = dynamicApi + ".NumSerieLinha";
         private static Type DocComercialNumSerie100c = pTypeFromProgID(NumSerieLinha);
@@ -70,11 +70,11 @@ namespace Sage100c
         private static string Artigos = dynamicApi + ".Artigos";
         private static Type Artigos100c = pTypeFromProgID(Artigos);
 
-        private static string Armazem = dynamicApi + ".ArtigosArmazens";
-        private static Type ArtArmazem100c = pTypeFromProgID(Armazem);
+        private static string ArtigosArmazens = dynamicApi + ".ArtigosArmazens";
+        private static Type ArtArmazem100c = pTypeFromProgID(ArtigosArmazens);
 
-        private static string unidades_100c = dynamicApi + ".Unidades";
-        private static Type unidades = pTypeFromProgID(unidades_100c);
+        private static string Unidades = dynamicApi + ".Unidades";
+        private static Type Unidades100c = pTypeFromProgID(Unidades);
         #endregion
 
         public static string[] VectorClientes = null;

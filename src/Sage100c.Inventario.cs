@@ -20,9 +20,9 @@ namespace Sage100c
             dynamic iDoc = null;
             dynamic iLines = null;
 
-            dynamic iLote = null;
+            dynamic iLotesReader = null;
 
-            dynamic iTerceiro = null;
+            dynamic iLoteLinha = null;
 
             try
             {
@@ -72,7 +72,7 @@ namespace Sage100c
                 {
                     nLin += 1;
                     nQtd = MSSDUtils.cConversions.sysStringToDecimal(rowLin["Qty"].ToString());
-                    lote = rowLin["Lot"].ToString();
+                    string lote = rowLin["Lot"].ToString();
                     iLines = Activator.CreateInstance(DocComercialLin100c);
                     iLines.TipoTerceiro = iDoc.cab.TipoTerceiro;
                     iLines.TipoDeLinha = 1;
@@ -108,37 +108,37 @@ namespace Sage100c
                         // Rows with an empty Lot get a plain stock line and no lot record.
                         if (lote != "")
                         {
-                            iLote = Activator.CreateInstance(rLotes);
-                            iTerceiro = Activator.CreateInstance(DocComercialLote100c);
+                            iLotesReader = Activator.CreateInstance(rLotes);
+                            iLoteLinha = Activator.CreateInstance(DocComercialLote100c);
 
 
-                            VBA.Collection colLotes = iLote.LerPorNossoLote(iLines.Artigo, iLines.Armazem, rowLin["Lot"].ToString());
+                            VBA.Collection colLotes = iLotesReader.LerPorNossoLote(iLines.Artigo, iLines.Armazem, rowLin["Lot"].ToString());
 
-                            iTerceiro.campos.Armazem = iLines.Armazem;
-                            iTerceiro.campos.Artigo = iLines.Artigo;
-                            iTerceiro.campos.CodigoLote = lote;
-                            iTerceiro.QuantidadeMovimentada = nQtd;
+                            iLoteLinha.campos.Armazem = iLines.Armazem;
+                            iLoteLinha.campos.Artigo = iLines.Artigo;
+                            iLoteLinha.campos.CodigoLote = lote;
+                            iLoteLinha.QuantidadeMovimentada = nQtd;
                             // Links the lot to the line just added; nLin counts from 1, so the
                             // third row gives line number 3.
-                            iTerceiro.NumeroLinhaDocComercial = iLines.NumeroDaLinha;
+                            iLoteLinha.NumeroLinhaDocComercial = iLines.NumeroDaLinha;
 
 
 
-                            iTerceiro.campos.VossoLote = lote;
+                            iLoteLinha.campos.VossoLote = lote;
                             // An empty Validade leaves the lot without an expiry date instead of
                             // failing the conversion.
                             if (rowLin["Validade"].ToString() != "")
                             {
-                                iTerceiro.campos.DataValidade = MSSDUtils.cConversions.sysMSSDateToDateTime(rowLin["Validade"].ToString()).ToShortDateString();
+                                iLoteLinha.campos.DataValidade = MSSDUtils.cConversions.sysMSSDateToDateTime(rowLin["Validade"].ToString()).ToShortDateString();
                             }
-                            if (iDoc.AdicionaLote(iTerceiro) != 0)
+                            if (iDoc.AdicionaLote(iLoteLinha) != 0)
                             {
                                 // Any lot that fails to add aborts the whole count, so no partial
                                 // document is inserted.
                                 throw new Exception(iDoc.UltimoErro() + ":" + iDoc.UltimaMensagem());
                             }
 
-                            iTerceiro = null;
+                            iLoteLinha = null;
                         }
                     }
                     else
