@@ -48,11 +48,9 @@ namespace Sage100c
                     iDoc.cab.TipoDocumento = sTipoDoc;
                     iDoc.cab.Serie = System.Convert.ToInt16(KappsUtils.cAppUtils.sSeccao);
                     iDoc.cab.NossoNoDocumento = 0;
-                    var datehoje = System.DateTime.Now;
-                    datehoje = datehoje.Date;
                     // The date is passed as text with dashes instead of slashes, following the
                     // current culture's short date order.
-                    string sData = datehoje.ToShortDateString().Replace("/", "-");
+                    string sData = System.DateTime.Today.ToShortDateString().Replace("/", "-");
                     iDoc.cab.Data = sData;
                     iDoc.cab.Sector = sSetor;
                     // The sector doubles as the third party of the document.
@@ -159,16 +157,13 @@ namespace Sage100c
 
                 }
                 //Inserir documento
-                int nValue;
-                nValue = iDoc.Inserir();
-                if (nValue != 0)
+                if (iDoc.Inserir() != 0)
                 {
                     throw new Exception("Erro ao inserir documento (" + iDoc.UltimoErro() + " " + iDoc.UltimaMensagem() + ")");
                 }
-                string sOrigem = "";
                 // Read right after a successful insert; the value is kept here but not used
                 // further.
-                sOrigem = iDoc.UltimaMensagem();
+                string sOrigem = iDoc.UltimaMensagem();
 
                 string qry;
 
@@ -213,10 +208,8 @@ namespace Sage100c
                     ApiSage100c.Terminar();
                 }
                 ApiSage100c = null;
-                if (DocComercial100c != null)
-                    DocComercial100c = null;
-                if (DocComercialLin100c != null)
-                    DocComercialLin100c = null;
+                DocComercial100c = null;
+                DocComercialLin100c = null;
             }
             // Success is judged solely by sMsg being empty, which the catch block guarantees never
             // holds after an exception.
