@@ -110,7 +110,6 @@ namespace Sage100c.Tests
             Assert.Equal(2, nORIGEM);
             Assert.Equal("", sMsg);
 
-            cAppUtils.sTipoDoc = "ST";
             Sage100c.pORIGEM("ST", "9", out nORIGEM, out sMsg);
             Assert.Equal(-1, nORIGEM);
             Assert.Equal("Serie do documento ST não encontrado na base de dados!", sMsg);
@@ -135,12 +134,12 @@ namespace Sage100c.Tests
 
             cAppUtils.sInternalStamp = "CNT2";
             Assert.True(Inventario(Query("SELECT * FROM u_Kapps_StockLines WHERE InternalStampDoc = ? ORDER BY Stamp", "CNT2"), 2, out sMsg), sMsg);
-            string sLog2 = File.ReadAllText(sLog);
-            Assert.Contains("Inserir ST 1/", sLog2);
-            Assert.Contains("linha 1 artigo A1 armazem A01 quantidade 5.500 data " + new DateTime(2026, 12, 1).ToShortDateString(), sLog2);
-            Assert.Contains("linha 2 artigo A2 armazem A01 quantidade 3.000", sLog2);
-            Assert.Contains("lote linha 1 codigo LT1 quantidade 5.500 validade " + new DateTime(2027, 12, 31).ToShortDateString(), sLog2);
-            Assert.DoesNotContain("lote linha 2", sLog2);
+            string sLogText = File.ReadAllText(sLog);
+            Assert.Contains("Inserir ST 1/", sLogText);
+            Assert.Contains("linha 1 artigo A1 armazem A01 quantidade 5.500 data " + new DateTime(2026, 12, 1).ToShortDateString(), sLogText);
+            Assert.Contains("linha 2 artigo A2 armazem A01 quantidade 3.000", sLogText);
+            Assert.Contains("lote linha 1 codigo LT1 quantidade 5.500 validade " + new DateTime(2027, 12, 31).ToShortDateString(), sLogText);
+            Assert.DoesNotContain("lote linha 2", sLogText);
             DataTable dtLin = Query("SELECT Syncr, Status, SyncrUser, SyncrDate FROM u_Kapps_StockLines WHERE InternalStampDoc = ?", "CNT2");
             Assert.Equal(2, dtLin.Rows.Count);
             foreach (DataRow drLin in dtLin.Rows)
